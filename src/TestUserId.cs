@@ -1,0 +1,13 @@
+using UnityEngine;
+
+public class TestUserId : MonoBehaviour
+{
+    public TestUserId()
+    {
+    }
+
+    void Awake()
+    {
+        DontDestroyOnLoad(this);
+    }
+}
