@@ -29,11 +29,11 @@ public class Musics : MonoBehaviour {
 
 	void Start() {
 		musicAudioSource = GetComponent<AudioSource>();
-		// A missing "Sound" key counts as on. Any stored value other than 1 mutes the music.
-		if(!PlayerPrefs.HasKey("Sound")) {
+		// A missing "Music" key counts as on. Any stored value other than 1 mutes the music.
+		if(!PlayerPrefs.HasKey("Music")) {
 			musicAudioSource.volume = 1;
 		}
-		else if (PlayerPrefs.GetInt ("Sound") == 1) {
+		else if (PlayerPrefs.GetInt ("Music") == 1) {
 			musicAudioSource.volume = 1;
 		} 
 		else {
