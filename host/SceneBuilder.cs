@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.Reflection;
 using UnityEngine;
 using UnityEngine.UI;
+using Spine.Unity;
 
 /// <summary>
 /// Builds the scene's objects in code, as the scene file would: components, links between them,
@@ -35,8 +36,11 @@ public static partial class SceneBuilder
         database.spriteCharacters = Many<Sprite>(null, "character", 9);
         database.spriteSkills = Many<Sprite>(null, "skill", 5);
 
+        ads = Node<GoogleMobileAdsDemoScript>("Ads", null);
         BuildMainMenu();
     }
+
+    static GoogleMobileAdsDemoScript ads;
 
     static void BuildMainMenu()
     {
@@ -58,7 +62,7 @@ public static partial class SceneBuilder
         menu.popUpExitGame = exit.gameObject;
 
         BuildOnePlayer(menu.objOnePvp.transform);
-        BuildTwoPlayer(menu.objTwoPvp.transform);
+        BuildTwoPlayer(menu.objTwoPvp.transform, menu);
         menu.gameObject.SetActive(true);
     }
 
@@ -86,12 +90,103 @@ public static partial class SceneBuilder
         Tap("Close", notifications.transform, notifications.ClosePanel);
     }
 
-    static void BuildTwoPlayer(Transform root)
+    static void BuildTwoPlayer(Transform root, CanvasMainMenu menu)
     {
+        ChooseCharacter choose = Node<ChooseCharacter>("Choose", root);
+        MainGame2pvp match = Node<MainGame2pvp>("Match", root, false);
+        match.gameObject.AddComponent<Animator>();
         Transform popups = Node("Popups", root).transform;
+
+        choose.objCanvasChoose = choose.gameObject;
+        choose.canvas2PVP = root.gameObject;
+        choose.sceneMainMenu = menu.gameObject;
+        choose.scenePlayingGame = match.gameObject;
+        choose.tranformPopUp = popups;
+        choose.skeletonPlayer = Fighters("Player", choose.transform);
+        choose.skeletonEnemy = Fighters("Enemy", choose.transform);
+        Tap("ChangePlayer", choose.transform, choose.ChangeCharacterPlayer);
+        Tap("ChangeEnemy", choose.transform, choose.ChangeCharacterEnemy);
+        Tap("Start", choose.transform, choose.StartGame);
+        Tap("Back", choose.transform, choose.ClickBack);
+        Tap("Settings", choose.transform, choose.ClickSetting);
+
+        match.objChooseCharacter = choose.gameObject;
+        match.tranformPopUp = popups;
+        match.googleAds = ads;
+        match.imgBgIngames = Many<GameObject>(match.transform, "background", 7);
+        foreach (GameObject bg in match.imgBgIngames) bg.SetActive(false);
+        match.spriteSkills = Many<Sprite>(null, "skill", 5);
+        SkillSlots(match.transform, "skillPlayer", 4, out match.objDeactiveSkillPlayer, out match.objActiveSkillPlayer, out match.txtPlayerSkill);
+        SkillSlots(match.transform, "skillEnemy", 4, out match.objDeactiveSkillEnemy, out match.objActiveSkillEnemy, out match.txtEnemySkill);
+        FlyTexts(match.transform, out match.parent, out match.effectSkill, out match.flyTextOrange, out match.flyTextHealthLost, out match.flyTextHealthBuff);
+
+        match.objControlPlayer = Node("ControlPlayer", match.transform);
+        match.objRollPlayer = Tap("RollPlayer", match.objControlPlayer.transform, match.RollPlayer).gameObject;
+        match.objRerollPlayer = Tap("RerollPlayer", match.objControlPlayer.transform, match.RerollPlayer).gameObject;
+        match.objControlEnemy = Node("ControlEnemy", match.transform);
+        match.objRollEnemy = Tap("RollEnemy", match.objControlEnemy.transform, match.RollEnemy).gameObject;
+        match.objRerollEnemy = Tap("RerollEnemy", match.objControlEnemy.transform, match.RerollEnemy).gameObject;
+        Tap("Back", match.transform, match.ClickBack);
+        Tap("Settings", match.transform, match.ClickSetting);
+
+        match.popUpWinGame = Popup("Win", match.transform);
+        match.skeletonWin = Node<SkeletonGraphic>("skeletonWin", match.popUpWinGame.transform);
+        match.btnWinGame = Tap("Continue", match.popUpWinGame.transform, match.ResetGame).gameObject;
+        match.btnWinGame.SetActive(false);
+
         PopUpWarning warning = Popup<PopUpWarning>("Warning", popups);
         Label("Question", warning.transform, "Leave this match?");
+        Tap("Yes", warning.transform, match.ResetGame);
         Tap("No", warning.transform, warning.ClosePanel);
+        match.popUpWarning = warning.gameObject;
+        choose.popUpSetting = match.popUpSetting = BuildSettings(popups);
+        Fill(choose);
+        Fill(match);
+    }
+
+    /// <summary>The two-player fighters: bosses 0..8 then monsters 0..20, each with its prefab's data.</summary>
+    static SkeletonAnimation[] Fighters(string side, Transform parent)
+    {
+        SkeletonAnimation[] fighters = new SkeletonAnimation[30];
+        for (int i = 0; i < 30; i++)
+        {
+            string prefab = i < 9 ? "Prefabs/Boss/" + i : "Prefabs/Monster/" + (i - 9);
+            fighters[i] = Node<SkeletonAnimation>(side + i, parent, false);
+            fighters[i].skeletonDataAsset = ((GameObject)Resources.Load(prefab)).GetComponent<SkeletonAnimation>().skeletonDataAsset;
+        }
+        return fighters;
+    }
+
+    /// <summary>A side's skill slots: the grey icon, and the lit one with its "xN" count.</summary>
+    static void SkillSlots(Transform owner, string name, int count, out GameObject[] off, out GameObject[] on, out Text[] counts)
+    {
+        off = new GameObject[count];
+        on = new GameObject[count];
+        counts = new Text[count];
+        for (int i = 0; i < count; i++)
+        {
+            off[i] = Node(name + i + "Off", owner);
+            on[i] = Node(name + i, owner, false);
+            counts[i] = Label("Count", on[i].transform, "");
+        }
+    }
+
+    /// <summary>The battle's pooled prefabs: the skill icon and three fly texts with their Text two levels down.</summary>
+    static void FlyTexts(Transform owner, out Transform parent, out GameObject effectSkill, out GameObject orange, out GameObject lost, out GameObject buff)
+    {
+        parent = Node("FlyTexts", owner).transform;
+        Transform prefabs = Node("Prefabs", owner, false).transform;
+        effectSkill = Node("effectSkill", prefabs);
+        effectSkill.AddComponent<SpriteRenderer>();
+        GameObject FlyText(string name)
+        {
+            GameObject fly = Node(name, prefabs);
+            Node<Text>("Text", Node("Anim", fly.transform).transform);
+            return fly;
+        }
+        orange = FlyText("flyTextOrange");
+        lost = FlyText("flyTextHealthLost");
+        buff = FlyText("flyTextHealthBuff");
     }
 
     // ---- helpers ----
@@ -125,8 +220,13 @@ public static partial class SceneBuilder
 
     static T Popup<T>(string name, Transform container) where T : Component, new()
     {
-        T popup = Node<T>(name, container, false);
-        Popups.Add(popup.gameObject);
+        return Popup(name, container).AddComponent<T>();
+    }
+
+    static GameObject Popup(string name, Transform container)
+    {
+        GameObject popup = Node(name, container, false);
+        Popups.Add(popup);
         return popup;
     }
 
@@ -172,5 +272,15 @@ public static partial class SceneBuilder
             if (t == typeof(GameObject) || t == typeof(Sprite) || t == typeof(AudioClip) || typeof(Component).IsAssignableFrom(t) && !t.IsAbstract && t.Assembly != owner.GetType().Assembly)
                 f.SetValue(owner, Blank(t, owner.transform, f.Name));
         }
+    }
+}
+
+public static partial class SceneBuilder
+{
+    /// <summary>The settings popup, opened from every screen.</summary>
+    static GameObject BuildSettings(Transform container)
+    {
+        GameObject settings = Popup("Settings", container);
+        return settings;
     }
 }
