@@ -37,10 +37,15 @@ public static partial class SceneBuilder
         database.spriteSkills = Many<Sprite>(null, "skill", 5);
 
         ads = Node<GoogleMobileAdsDemoScript>("Ads", null);
+        notification = Node<NotificationTest>("Notification", null);
+        internet = Node<Animation>("NoInternet", null);
+        Node<AutoSave>("AutoSave", null);
         BuildMainMenu();
     }
 
     static GoogleMobileAdsDemoScript ads;
+    static NotificationTest notification;
+    static Animation internet;
 
     static void BuildMainMenu()
     {
@@ -60,6 +65,8 @@ public static partial class SceneBuilder
         Tap("Close", exit.transform, exit.ClosePanel);
         Tap("Exit", exit.transform, exit.ExitGame);
         menu.popUpExitGame = exit.gameObject;
+        GameObject settings = BuildSettings(popups);
+        Tap("Settings", menu.transform, () => settings.SetActive(true));
 
         BuildOnePlayer(menu.objOnePvp.transform);
         BuildTwoPlayer(menu.objTwoPvp.transform, menu);
@@ -280,7 +287,16 @@ public static partial class SceneBuilder
     /// <summary>The settings popup, opened from every screen.</summary>
     static GameObject BuildSettings(Transform container)
     {
-        GameObject settings = Popup("Settings", container);
-        return settings;
+        PopUpSetting settings = Popup<PopUpSetting>("Settings", container);
+        settings.notification = notification;
+        settings.animInternet = internet;
+        Tap("Close", settings.transform, settings.ClosePanel);
+        settings.objTickMusic = Label("Tick", Tap("Music", settings.transform, settings.OnOffMusic).transform, "on").gameObject;
+        settings.objTickSounds = Label("Tick", Tap("Sound", settings.transform, settings.OnOffSound).transform, "on").gameObject;
+        settings.objTickNotification = Label("Tick", Tap("Notifications", settings.transform, settings.OnOffNotification).transform, "on").gameObject;
+        settings.btnSaveGame = Tap("Login", settings.transform, settings.LoginGoogle).gameObject;
+        Tap("Rate", settings.transform, settings.ClickRateMe);
+        Tap("MoreGames", settings.transform, settings.ClickMoreGame);
+        return settings.gameObject;
     }
 }

@@ -59,6 +59,7 @@ public class AutoSave : MonoBehaviour
                     {
                         PlayerPrefs.SetString("UserId", gameId);
                         PlayerPrefs.Save();
+                        LoadAutoSave();
                     }
                 }
                 else

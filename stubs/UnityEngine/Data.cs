@@ -86,14 +86,16 @@ namespace UnityEngine
     /// <summary>A real HTTP GET, finished before the first frame that waits on it. HTTP_PROXY applies.</summary>
     public class WWW : CustomYieldInstruction
     {
-        static readonly HttpClient client = new HttpClient { Timeout = TimeSpan.FromSeconds(10) };
-
         public string error { get; private set; }
 
         public WWW(string url)
         {
+            string proxy = Environment.GetEnvironmentVariable("HTTP_PROXY");
+            HttpClientHandler handler = new HttpClientHandler { UseProxy = !string.IsNullOrEmpty(proxy) };
+            if (handler.UseProxy) handler.Proxy = new System.Net.WebProxy(proxy);
             try
             {
+                using (HttpClient client = new HttpClient(handler) { Timeout = TimeSpan.FromSeconds(10) })
                 using (HttpResponseMessage response = client.GetAsync(url).GetAwaiter().GetResult())
                     if (!response.IsSuccessStatusCode) error = ((int)response.StatusCode).ToString() + " " + response.ReasonPhrase;
             }

@@ -1,6 +1,10 @@
 using System;
 using System.IO;
 using System.Linq;
+using System.Net;
+using System.Net.Sockets;
+using System.Text;
+using System.Threading;
 using UnityEngine;
 using Xunit;
 
@@ -11,7 +15,48 @@ using Xunit;
 /// </summary>
 public abstract class GameTest : IDisposable
 {
-    protected readonly string data = Path.Combine(Path.GetTempPath(), "game-tests", Guid.NewGuid().ToString("N"));
+    readonly string root = Path.Combine(Path.GetTempPath(), "game-tests", Guid.NewGuid().ToString("N"));
+
+    /// <summary>The device's data folder; a test may point it at a fresh one, as a new install.</summary>
+    protected string data;
+
+    protected GameTest()
+    {
+        data = Path.Combine(root, "device");
+        Environment.SetEnvironmentVariable("PLAYGAMES_CLOUD", Path.Combine(root, "cloud"));
+        Environment.SetEnvironmentVariable("PLAYGAMES_PLAYER", null);
+        Environment.SetEnvironmentVariable("HTTP_PROXY", null);
+    }
+
+    static int port;
+
+    /// <summary>Points HTTP_PROXY at a local server that answers 200 to everything, so the network check passes.</summary>
+    protected static void Online()
+    {
+        if (port == 0)
+        {
+            TcpListener listener = new TcpListener(IPAddress.Loopback, 0);
+            listener.Start();
+            port = ((IPEndPoint)listener.LocalEndpoint).Port;
+            new Thread(() =>
+            {
+                while (true)
+                {
+                    using (TcpClient client = listener.AcceptTcpClient())
+                    using (NetworkStream stream = client.GetStream())
+                    {
+                        StreamReader reader = new StreamReader(stream);
+                        while (!string.IsNullOrEmpty(reader.ReadLine())) { }
+                        byte[] answer = Encoding.ASCII.GetBytes("HTTP/1.1 200 OK\r\nContent-Length: 0\r\nConnection: close\r\n\r\n");
+                        stream.Write(answer, 0, answer.Length);
+                    }
+                }
+            }) { IsBackground = true }.Start();
+        }
+        Environment.SetEnvironmentVariable("HTTP_PROXY", "http://127.0.0.1:" + port);
+    }
+
+    protected static void SignIn(string player) { Environment.SetEnvironmentVariable("PLAYGAMES_PLAYER", player); }
 
     /// <summary>Starts the game; prefs run first, as a save left by an earlier session.</summary>
     protected void Launch(Action prefs = null, int seed = 1)
@@ -46,7 +91,7 @@ public abstract class GameTest : IDisposable
     public void Dispose()
     {
         Exception error = EngineLoop.Errors.FirstOrDefault();
-        try { Directory.Delete(data, true); } catch (IOException) { }
+        try { Directory.Delete(root, true); } catch (IOException) { }
         Assert.True(error == null, error?.ToString());
     }
 }

@@ -5,11 +5,11 @@ using Xunit;
 public class StartTests : GameTest
 {
     [Fact]
-    public void FirstLaunchWritesDefaultsOnceAndKeepsProgress()
+    public void FirstLaunchOfflineWritesDefaultsOnceAndKeepsProgress()
     {
         Launch();
-        InitGame.THIS.CreateDataInit();
         Assert.True(InitGame.THIS.saved);
+        Assert.False(PlayerPrefs.HasKey("UserId"));
         Assert.Equal(500, PlayerPrefs.GetInt("YourCoins"));
         Assert.Equal(70, PlayerPrefs.GetInt("BaseHp0"));
         PlayerPrefs.SetInt("YourCoins", 42);
@@ -35,7 +35,7 @@ public class StartTests : GameTest
         Tap("TwoPlayers");
         Assert.False(Obj("TwoPlayer").activeSelf);
 
-        Launch(() => PlayerPrefs.SetInt("Tutorial", 1));
+        Launch(() => { PlayerPrefs.SetInt("Lauched", 1); PlayerPrefs.SetInt("Tutorial", 1); });
         Tap("TwoPlayers");
         Assert.True(Obj("TwoPlayer").activeSelf);
         Assert.False(Obj("MainMenu").activeSelf);
