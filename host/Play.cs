@@ -4,6 +4,7 @@ using System.Linq;
 using System.Text;
 using UnityEngine;
 using UnityEngine.UI;
+using Spine.Unity;
 
 /// <summary>
 /// What the Unity player does for the game: starts the scene, runs frames and turns typed taps into
@@ -34,8 +35,32 @@ public static class Play
             string path = Path(go);
             if (b != null && (path == name || path.EndsWith("/" + name))) found.Add(b);
         }
-        if (found.Count > 1) found = found.Where(b => b.gameObject.activeInHierarchy).ToList();
+        if (found.Count > 1) found = found.Where(Clickable).ToList();
         return found;
+    }
+
+    /// <summary>Active, and not faded out by a CanvasGroup on the way up.</summary>
+    static bool Shown(GameObject go)
+    {
+        if (!go.activeInHierarchy) return false;
+        for (Transform t = go.transform; t != null; t = t.parent)
+        {
+            CanvasGroup group = t.GetComponent<CanvasGroup>();
+            if (group != null && group.alpha == 0) return false;
+        }
+        return true;
+    }
+
+    /// <summary>A tap reaches the button: it is active and interactable, and no CanvasGroup blocks it.</summary>
+    static bool Clickable(Button b)
+    {
+        if (!b.gameObject.activeInHierarchy || !b.interactable) return false;
+        for (Transform t = b.transform; t != null; t = t.parent)
+        {
+            CanvasGroup group = t.GetComponent<CanvasGroup>();
+            if (group != null && (!group.blocksRaycasts || !group.interactable)) return false;
+        }
+        return true;
     }
 
     /// <summary>Clicks the button named name (a unique name or a path a/b/c), then runs 1 s.</summary>
@@ -47,8 +72,8 @@ public static class Play
         Button button = found[0];
         return Changes(() =>
         {
-            if (button.gameObject.activeInHierarchy && button.interactable) button.onClick.Invoke();
-            else Console.WriteLine("(" + name + " is not active or not interactable)");
+            if (Clickable(button)) button.onClick.Invoke();
+            else Console.WriteLine("(" + name + " cannot be tapped now)");
             EngineLoop.Run(1);
         });
     }
@@ -66,10 +91,17 @@ public static class Play
                 return Changes(() => { EngineLoop.PressKey(KeyCode.Escape); EngineLoop.Run(1); });
             case "wait": return Changes(() => EngineLoop.Run(float.Parse(arg, System.Globalization.CultureInfo.InvariantCulture)));
             case "show": return Show();
-            case "prefs": return string.Concat(PlayerPrefs.All.OrderBy(p => p.Key).Select(p => "  " + p.Key + " = " + p.Value + "\n"));
+            case "prefs": return string.Concat(PlayerPrefs.All.OrderBy(p => p.Key).Select(p => "  " + p.Key + " = " + Short(p.Value.ToString()) + "\n"));
             case "quit": EngineLoop.Quit(); return "bye\n";
             default: return "unknown command " + words[0] + "\n";
         }
+    }
+
+    /// <summary>A long value (the quests' XML) on one line, cut short.</summary>
+    static string Short(string value)
+    {
+        value = string.Join(" ", value.Split((char[])null, StringSplitOptions.RemoveEmptyEntries));
+        return value.Length <= 80 ? value : value.Substring(0, 80) + "... (" + value.Length + " chars)";
     }
 
     /// <summary>Every active Text with its path, keyed by path.</summary>
@@ -79,7 +111,7 @@ public static class Play
         foreach (GameObject go in EngineLoop.Objects)
         {
             Text t = go.GetComponent<Text>();
-            if (t != null && go.activeInHierarchy) texts[Path(go)] = t.text;
+            if (t != null && Shown(go)) texts[Path(go)] = t.text;
         }
         return texts;
     }
@@ -87,7 +119,7 @@ public static class Play
     /// <summary>The open popups: active objects the scene builder marked as popups.</summary>
     public static List<string> Popups()
     {
-        return SceneBuilder.Popups.Where(p => p && p.activeInHierarchy).Select(p => Path(p)).ToList();
+        return SceneBuilder.Popups.Where(p => p && Shown(p)).Select(p => Path(p)).ToList();
     }
 
     public static string Show()
@@ -95,7 +127,27 @@ public static class Play
         StringBuilder sb = new StringBuilder();
         foreach (KeyValuePair<string, string> t in Texts()) sb.Append("  " + t.Key + ": " + t.Value + "\n");
         sb.Append("  popups: " + string.Join(", ", Popups()) + "\n");
+        sb.Append("  buttons: " + string.Join(", ", Buttons()) + "\n");
+        List<string> icons = EngineLoop.Objects.Where(go => Shown(go) && go.GetComponent<SkeletonAnimation>()?.skeleton.Attachment("icon") != null)
+            .Select(go => go.name + "=" + go.GetComponent<SkeletonAnimation>().skeleton.Attachment("icon")).ToList();
+        if (icons.Count > 0) sb.Append("  map icons (stop=icon): " + string.Join(" ", icons) + "\n");
         return sb.ToString();
+    }
+
+    /// <summary>The buttons a tap reaches now, each by the shortest end of its path that names it alone.</summary>
+    public static List<string> Buttons()
+    {
+        List<string> paths = EngineLoop.Objects.Where(go => go.GetComponent<Button>() != null && Clickable(go.GetComponent<Button>())).Select(Path).ToList();
+        return paths.Select(p =>
+        {
+            string[] parts = p.Split('/');
+            for (int n = 1; n < parts.Length; n++)
+            {
+                string end = string.Join("/", parts.Skip(parts.Length - n));
+                if (paths.Count(q => q == end || q.EndsWith("/" + end)) == 1) return end;
+            }
+            return p;
+        }).ToList();
     }
 
     static string Changes(Action action)

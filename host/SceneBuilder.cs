@@ -68,33 +68,9 @@ public static partial class SceneBuilder
         GameObject settings = BuildSettings(popups);
         Tap("Settings", menu.transform, () => settings.SetActive(true));
 
-        BuildOnePlayer(menu.objOnePvp.transform);
+        BuildOnePlayer(menu.objOnePvp.transform, menu, exit.gameObject);
         BuildTwoPlayer(menu.objTwoPvp.transform, menu);
         menu.gameObject.SetActive(true);
-    }
-
-    static void BuildOnePlayer(Transform root)
-    {
-        Transform popups = Node("Popups", root).transform;
-        Warning warning = Popup<Warning>("Warning", popups);
-        Label("Question", warning.transform, "Your progress on this map will be lost. Continue?");
-        Tap("No", warning.transform, warning.ClosePanel);
-
-        PopupGemsPack gemsPack = Popup<PopupGemsPack>("GemsPack", popups);
-        Tap("Close", gemsPack.transform, gemsPack.ClosePanel);
-        ScrollRectTest packs = Node<ScrollRectTest>("Packs", gemsPack.transform);
-        for (int i = 0; i < 6; i++) Label("Pack" + i, packs.transform, "Gems pack " + (i + 1));
-        packs.btnNext = Tap("Next", gemsPack.transform, packs.NextPageTest).gameObject;
-        packs.btnPreview = Tap("Previous", gemsPack.transform, packs.PreviewPageTest).gameObject;
-        packs.btnPreview.SetActive(false);
-
-        PopUpHearts hearts = Popup<PopUpHearts>("Hearts", popups);
-        hearts.txtInfomation = Label("Information", hearts.transform, "");
-        Tap("No", hearts.transform, hearts.ClosePanel);
-
-        PopUpNotifications notifications = Popup<PopUpNotifications>("Notification", popups);
-        notifications.txtInformation = Label("Information", notifications.transform, "");
-        Tap("Close", notifications.transform, notifications.ClosePanel);
     }
 
     static void BuildTwoPlayer(Transform root, CanvasMainMenu menu)

@@ -68,6 +68,7 @@ public class InitGame : MonoBehaviour {
 			PlayerPrefs.SetInt ("DailyBonus", 1);
 			PlayerPrefs.SetInt ("Tutorial", 0);
 			PlayerPrefs.SetInt ("FirstClickShop", 0);
+			PlayerPrefs.SetString ("OpenLastDay", System.DateTime.Now.ToString());
 
 			PlayerPrefs.Save ();
 			saved = true;

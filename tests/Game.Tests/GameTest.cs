@@ -70,6 +70,15 @@ public abstract class GameTest : IDisposable
         Play.Start(data, seed);
     }
 
+    /// <summary>A player who has played before: a first launch writes the defaults, then prefs change them.</summary>
+    protected void Returning(Action prefs, int seed = 1)
+    {
+        Launch(null, seed);
+        prefs();
+        PlayerPrefs.Save();
+        Launch(null, seed);
+    }
+
     protected static T Find<T>() where T : class
     {
         return EngineLoop.Objects.Select(o => o.GetComponent<T>()).First(c => c != null);

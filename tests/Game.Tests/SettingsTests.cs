@@ -8,7 +8,7 @@ public class SettingsTests : GameTest
     [Fact]
     public void SwitchesSetVolumesRemindersAndShowTheStoredState()
     {
-        Launch(() => { PlayerPrefs.SetInt("Lauched", 1); PlayerPrefs.SetInt("Music", 1); PlayerPrefs.SetInt("Sound", 0); PlayerPrefs.SetInt("Notification", 1); });
+        Returning(() => { PlayerPrefs.SetInt("Music", 1); PlayerPrefs.SetInt("Sound", 0); PlayerPrefs.SetInt("Notification", 1); });
         Tap("MainMenu/Settings");
         Assert.True(Obj("Popups/Settings/Music/Tick").activeSelf);
         Assert.False(Obj("Popups/Settings/Sound/Tick").activeSelf);

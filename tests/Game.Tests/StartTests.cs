@@ -35,7 +35,7 @@ public class StartTests : GameTest
         Tap("TwoPlayers");
         Assert.False(Obj("TwoPlayer").activeSelf);
 
-        Launch(() => { PlayerPrefs.SetInt("Lauched", 1); PlayerPrefs.SetInt("Tutorial", 1); });
+        Returning(() => PlayerPrefs.SetInt("Tutorial", 1));
         Tap("TwoPlayers");
         Assert.True(Obj("TwoPlayer").activeSelf);
         Assert.False(Obj("MainMenu").activeSelf);

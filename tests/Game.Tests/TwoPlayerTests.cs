@@ -11,7 +11,7 @@ public class TwoPlayerTests : GameTest
 
     void OpenChooseScreen()
     {
-        Launch(() => { PlayerPrefs.SetInt("Lauched", 1); PlayerPrefs.SetInt("Tutorial", 1); });
+        Returning(() => PlayerPrefs.SetInt("Tutorial", 1));
         Tap("TwoPlayers");
     }
 
