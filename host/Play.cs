@@ -63,6 +63,13 @@ public static class Play
         return true;
     }
 
+    /// <summary>Whether a tap on the button named name would reach it now.</summary>
+    public static bool CanTap(string name)
+    {
+        List<Button> found = Find(name);
+        return found.Count == 1 && Clickable(found[0]);
+    }
+
     /// <summary>Clicks the button named name (a unique name or a path a/b/c), then runs 1 s.</summary>
     public static string Tap(string name)
     {

@@ -12,6 +12,7 @@ namespace UnityEngine
         internal static readonly HashSet<GameObject> keptOnLoad = new HashSet<GameObject>();
         static readonly Dictionary<string, Action> builders = new Dictionary<string, Action>();
         static readonly List<MonoBehaviour> pendingStart = new List<MonoBehaviour>();
+        internal static readonly List<MonoBehaviour> updaters = new List<MonoBehaviour>();
         static readonly List<Coroutine> coroutines = new List<Coroutine>();
         static readonly List<Object> pendingDestroy = new List<Object>();
         static readonly Dictionary<(Type, string), MethodInfo> methods = new Dictionary<(Type, string), MethodInfo>();
@@ -38,6 +39,7 @@ namespace UnityEngine
             keptOnLoad.Clear();
             builders.Clear();
             pendingStart.Clear();
+            updaters.Clear();
             coroutines.Clear();
             pendingDestroy.Clear();
             keysDown.Clear();
@@ -96,12 +98,9 @@ namespace UnityEngine
                 mb.started = true;
                 mb.Call("Start");
             }
-            foreach (GameObject go in sceneObjects.ToArray())
-            {
-                if (go.destroyed || !go.activeInHierarchy) continue;
-                foreach (Component c in go.components.ToArray())
-                    if (c is MonoBehaviour mb && mb.started && mb.enabled && !mb.destroyed && go.activeInHierarchy) mb.Call("Update");
-            }
+            updaters.RemoveAll(mb => mb.destroyed);
+            foreach (MonoBehaviour mb in updaters.ToArray())
+                if (mb.started && mb.enabled && !mb.destroyed && mb.gameObject.activeInHierarchy) mb.Call("Update");
             foreach (Coroutine co in coroutines.ToArray())
                 if (!co.done && co.Due()) Step(co);
             coroutines.RemoveAll(c => c.done);

@@ -89,6 +89,7 @@ namespace UnityEngine
         {
             c.gameObject = this;
             components.Add(c);
+            if (inScene && c is MonoBehaviour mb && EngineLoop.FindMethod(c.GetType(), "Update") != null) EngineLoop.updaters.Add(mb);
         }
 
         public T AddComponent<T>() where T : Component, new() { return (T)AddComponent(typeof(T)); }
