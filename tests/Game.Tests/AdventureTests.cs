@@ -8,8 +8,6 @@ using Xunit;
 
 public class AdventureTests : GameTest
 {
-    static string Text(string path) { return Obj(path).GetComponent<Text>().text; }
-
     static string Icon(string country, int position)
     {
         return Obj("OnePlayer/MonsterMap/Maps/ScrollView/" + country + "/Icons/" + position).GetComponent<SkeletonAnimation>().skeleton.Attachment("icon");

@@ -1,11 +1,13 @@
 using System;
 using System.IO;
+using System.Collections.Generic;
 using System.Linq;
 using System.Net;
 using System.Net.Sockets;
 using System.Text;
 using System.Threading;
 using UnityEngine;
+using UnityEngine.UI;
 using Xunit;
 
 [assembly: CollectionBehavior(DisableTestParallelization = true)]
@@ -96,6 +98,49 @@ public abstract class GameTest : IDisposable
     }
 
     protected static void Wait(float seconds) { EngineLoop.Run(seconds); }
+
+    protected static string Text(string path) { return Obj(path).GetComponent<Text>().text; }
+
+    /// <summary>Rolls and fights on screen until the win or defeat popup opens.</summary>
+    protected static void Fight()
+    {
+        for (int second = 0; second < 600; second++)
+        {
+            if (Play.Popups().Any(p => p.EndsWith("/Win") || p.EndsWith("/Defeat"))) return;
+            if (Play.CanTap("Fight")) Tap("Controls/Fight");
+            else if (Play.CanTap("Roll")) Tap("Controls/Roll");
+            else Wait(1);
+        }
+        Assert.Fail("the battle did not end\n" + Play.Show());
+    }
+
+    /// <summary>Wins the battle on screen and takes the rewards back to the map.</summary>
+    protected static void Win()
+    {
+        Fight();
+        Assert.Contains("OnePlayer/Popups/Win", Play.Popups());
+        Wait(2);
+        Tap("Rewards/Ok");
+    }
+
+    /// <summary>The stops of the open map that can be fought now.</summary>
+    protected static List<string> OpenStops()
+    {
+        return Play.Buttons().Where(b => int.TryParse(b.Split('/').Last(), out _)).ToList();
+    }
+
+    protected void StrongHeroOnJapan()
+    {
+        Returning(() =>
+        {
+            PlayerPrefs.SetInt("Tutorial", 1);
+            PlayerPrefs.SetInt("CurrentHeroUsing", 8);
+            PlayerPrefs.SetInt("CharacterLevel8", 5);
+            PlayerPrefs.SetInt("BaseHp8", 2000);
+        });
+        Tap("OnePlayer");
+        Tap("WorldMap/Japan");
+    }
 
     public void Dispose()
     {

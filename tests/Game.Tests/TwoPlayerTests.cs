@@ -7,8 +7,6 @@ public class TwoPlayerTests : GameTest
 {
     static ChooseCharacter Choose { get { return ChooseCharacter.THIS; } }
 
-    static string Text(string path) { return Obj(path).GetComponent<Text>().text; }
-
     void OpenChooseScreen()
     {
         Returning(() => PlayerPrefs.SetInt("Tutorial", 1));
