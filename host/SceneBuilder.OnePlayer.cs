@@ -454,7 +454,9 @@ public static partial class SceneBuilder
         }
         shop.objBtnRemoveAds = iap.objBtnRemoveAds = Tap("RemoveAds", shop.scrollRectShops[2].transform, iap.BuyRemoveAds).gameObject;
         shop.objsScale = new GameObject[0];
+        shop.btnCharacter = Tap("CurrentHero", shop.transform, shop.ShowInformationCharacterUsing);
         Fill(shop);
+        shop.btnRewardHeart.interactable = shop.btnRewardGems.interactable = false;
         shop.lockAllScreen.SetActive(false);
         shop.objEffectStar.SetActive(false);
         shop.effectSkeletons.gameObject.SetActive(false);

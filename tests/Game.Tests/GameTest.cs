@@ -3,6 +3,7 @@ using System.IO;
 using System.Collections.Generic;
 using System.Linq;
 using System.Net;
+using System.Reflection;
 using System.Net.Sockets;
 using System.Text;
 using System.Threading;
@@ -63,6 +64,9 @@ public abstract class GameTest : IDisposable
     /// <summary>Starts the game; prefs run first, as a save left by an earlier session.</summary>
     protected void Launch(Action prefs = null, int seed = 1)
     {
+        // A new start of the app: the store connection IAPManager keeps in statics is made again.
+        foreach (string field in new[] { "m_StoreController", "m_StoreExtensionProvider" })
+            typeof(IAPManager).GetField(field, BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, null);
         if (prefs != null)
         {
             EngineLoop.Reset(data, seed);
@@ -72,10 +76,12 @@ public abstract class GameTest : IDisposable
         Play.Start(data, seed);
     }
 
-    /// <summary>A player who has played before: a first launch writes the defaults, then prefs change them.</summary>
+    /// <summary>A player who has played before: a first launch writes the defaults and draws the quests,
+    /// then prefs change them.</summary>
     protected void Returning(Action prefs, int seed = 1)
     {
         Launch(null, seed);
+        Tap("OnePlayer");
         prefs();
         PlayerPrefs.Save();
         Launch(null, seed);

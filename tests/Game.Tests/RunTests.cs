@@ -12,11 +12,12 @@ public class RunTests : GameTest
         Returning(() => PlayerPrefs.SetInt("Tutorial", 1));
         Tap("OnePlayer");
         Tap("WorldMap/Japan");
-        while (!Play.CanTap("Restore"))
+        do
         {
             Tap(OpenStops().First());
             Win();
         }
+        while (!Play.CanTap("Restore") || MonsterMapController.THIS.currentHp > Find<TopBgMenuController>().baseHp - 2);
         Tap("Restore");
     }
 
