@@ -16,18 +16,14 @@ public class AdventureTests : GameTest
     [Fact]
     public void OnePlayerShowsTheWorldMapAndTheTopBar()
     {
-        StringWriter output = new StringWriter();
-        TextWriter console = Console.Out;
-        Console.SetOut(output);
-        Launch();
-        Console.SetOut(console);
+        string output = Output(() => Launch());
         Tap("OnePlayer");
         Assert.True(Obj("OnePlayer/WorldMap").activeInHierarchy);
         Assert.Equal("500", Text("OnePlayer/TopBar/Coins"));
         Assert.Equal("5", Text("OnePlayer/TopBar/Gems"));
         Assert.Equal("1", Text("OnePlayer/TopBar/Hearts"));
         Assert.Equal("70/70", Text("OnePlayer/TopBar/Health"));
-        Assert.Contains("Analytics screen: World Map", output.ToString());
+        Assert.Contains("Analytics screen: World Map", output);
     }
 
     [Fact]

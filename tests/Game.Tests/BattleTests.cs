@@ -161,4 +161,30 @@ public class BattleTests : GameTest
         Tap("Battle/Settings");
         Assert.Equal(new[] { "OnePlayer/Popups/Settings" }, Play.Popups());
     }
+
+    [Fact]
+    public void ClearingUsaShowsTheCongratulation()
+    {
+        Returning(() =>
+        {
+            PlayerPrefs.SetInt("Tutorial", 1);
+            foreach (string country in new[] { "Japan", "France", "UK", "Russia" }) PlayerPrefs.SetInt(country, 1);
+            PlayerPrefs.SetInt("CurrentHeroUsing", 8);
+            PlayerPrefs.SetInt("CharacterLevel8", 5);
+            PlayerPrefs.SetInt("BaseHp8", 9999999);
+        });
+        Tap("OnePlayer");
+        Tap("WorldMap/USA");
+        string[] bosses = { "map3/15", "map6/32" };
+        while (!Play.Popups().Contains("OnePlayer/Popups/Congratulation"))
+        {
+            List<string> stops = OpenStops();
+            Tap(stops.FirstOrDefault(s => !bosses.Any(b => b.EndsWith(s))) ?? stops.First());
+            while (Play.Popups().Contains("OnePlayer/Popups/Story")) Tap("Story/Next");
+            Win();
+        }
+        Assert.Equal(1, PlayerPrefs.GetInt("USA"));
+        Assert.Equal(1, PlayerPrefs.GetInt("USA8"));
+        Assert.Equal(1, PlayerPrefs.GetInt("WinBoss8"));
+    }
 }

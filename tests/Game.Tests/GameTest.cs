@@ -103,6 +103,17 @@ public abstract class GameTest : IDisposable
         Assert.False(result.StartsWith("no button") || result.StartsWith("ambiguous"), result);
     }
 
+    /// <summary>What the game prints while action runs.</summary>
+    protected static string Output(Action action)
+    {
+        StringWriter output = new StringWriter();
+        TextWriter console = Console.Out;
+        Console.SetOut(output);
+        try { action(); }
+        finally { Console.SetOut(console); }
+        return output.ToString();
+    }
+
     protected static void Wait(float seconds) { EngineLoop.Run(seconds); }
 
     protected static string Text(string path) { return Obj(path).GetComponent<Text>().text; }

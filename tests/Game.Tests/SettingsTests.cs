@@ -42,15 +42,14 @@ public class SettingsTests : GameTest
         Assert.Equal("NoInternet", Find<Animation>().lastPlayed);
         Assert.False(Obj("Popups/Settings").activeSelf);
 
-        StringWriter output = new StringWriter();
-        TextWriter console = Console.Out;
-        Console.SetOut(output);
-        Tap("MainMenu/Settings");
-        Tap("Settings/Rate");
-        Tap("MainMenu/Settings");
-        Tap("Settings/MoreGames");
-        Console.SetOut(console);
-        Assert.Contains("OpenURL: https://play.google.com/store/apps/details?id=", output.ToString());
-        Assert.Contains("OpenURL: https://play.google.com/store/apps/developer?id=", output.ToString());
+        string output = Output(() =>
+        {
+            Tap("MainMenu/Settings");
+            Tap("Settings/Rate");
+            Tap("MainMenu/Settings");
+            Tap("Settings/MoreGames");
+        });
+        Assert.Contains("OpenURL: https://play.google.com/store/apps/details?id=", output);
+        Assert.Contains("OpenURL: https://play.google.com/store/apps/developer?id=", output);
     }
 }

@@ -127,6 +127,23 @@ public class ShopTests : GameTest
     }
 
     [Fact]
+    public void TabsSwitchAndTheirPagesTurn()
+    {
+        OpenShop(() => { });
+        ShopController shop = Find<ShopController>();
+        Tap("TabHearts");
+        Assert.Equal(1, shop.characterGemHeartPanels[1].alpha);
+        Assert.Equal(0, shop.characterGemHeartPanels[0].alpha);
+        Tap("Hearts/Next");
+        Assert.Equal(-1280, shop.scrollRectShops[1].GetComponent<RectTransform>().anchoredPosition.x);
+        Assert.True(Play.CanTap("Hearts/Previous"));
+        Tap("TabGems");
+        Tap("TabHearts");
+        Assert.Equal(0, shop.scrollRectShops[1].GetComponent<RectTransform>().anchoredPosition.x);
+        Assert.False(Play.CanTap("Hearts/Previous"));
+    }
+
+    [Fact]
     public void HeartsAreBoughtWithGems()
     {
         OpenShop(() => PlayerPrefs.SetInt("YourGems", 100));

@@ -42,15 +42,6 @@ public class StartTests : GameTest
     }
 
     [Fact]
-    public void OnePlayerOpensItsScreen()
-    {
-        Launch();
-        Tap("OnePlayer");
-        Assert.True(Obj("OnePlayer").activeSelf);
-        Assert.False(Obj("MainMenu").activeSelf);
-    }
-
-    [Fact]
     public void EscapeOpensTheExitPopupAndCloseClosesIt()
     {
         Launch();
