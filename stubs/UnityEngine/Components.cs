@@ -20,16 +20,14 @@ namespace UnityEngine
     public class Animation : Behaviour
     {
         public string lastPlayed { get; private set; }
-        public bool isPlaying { get; private set; }
 
         public bool Play(string animation)
         {
             lastPlayed = animation;
-            isPlaying = true;
             return true;
         }
 
-        public void Stop() { isPlaying = false; }
+        public void Stop() { }
     }
 
     public class Animator : Behaviour

@@ -220,7 +220,7 @@ namespace UnityEngine
                 }
                 object y = top.Current;
                 if (y is WaitForSeconds w) co.resumeAt = now + w.seconds - 1e-6;
-                else if (y is CustomYieldInstruction || y is Coroutine) co.wait = y;
+                else if (y is CustomYieldInstruction custom) co.wait = custom;
                 else if (y is IEnumerator nested) { co.stack.Push(nested); continue; }
                 co.resumeFrame = frame + 1;
                 return;
@@ -316,7 +316,7 @@ namespace UnityEngine
     {
         internal MonoBehaviour owner;
         internal readonly Stack<IEnumerator> stack = new Stack<IEnumerator>();
-        internal object wait;
+        internal CustomYieldInstruction wait;
         internal double resumeAt;
         internal int resumeFrame;
         internal bool done;
@@ -324,8 +324,7 @@ namespace UnityEngine
         internal bool Due()
         {
             if (EngineLoop.frame < resumeFrame) return false;
-            if (wait is CustomYieldInstruction c) return !c.keepWaiting;
-            if (wait is Coroutine other) return other.done;
+            if (wait != null) return !wait.keepWaiting;
             return EngineLoop.now >= resumeAt;
         }
     }
