@@ -32,8 +32,9 @@ public static class Play
         foreach (GameObject go in EngineLoop.Objects)
         {
             Button b = go.GetComponent<Button>();
+            if (b == null) continue;
             string path = Path(go);
-            if (b != null && (path == name || path.EndsWith("/" + name))) found.Add(b);
+            if (path == name || path.EndsWith("/" + name)) found.Add(b);
         }
         if (found.Count > 1) found = found.Where(Clickable).ToList();
         return found;

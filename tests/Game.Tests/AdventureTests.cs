@@ -62,19 +62,6 @@ public class AdventureTests : GameTest
     }
 
     [Fact]
-    public void TutorialStartsOnAFreshInstall()
-    {
-        Launch();
-        Tap("OnePlayer");
-        Assert.Contains("OnePlayer/Popups/Conversation", Play.Popups());
-        Tap("Conversation/Ok");
-        Tap("WorldMap/Japan");
-        Assert.Equal(2, TutorialController.THIS.stepTutorial);
-        Assert.Contains("OnePlayer/Popups/Conversation", Play.Popups());
-        Assert.Equal("0", Icon("Japan", 1));
-    }
-
-    [Fact]
     public void ShopOpensAndBackReturnsToTheWorldMap()
     {
         Returning(() => PlayerPrefs.SetInt("Tutorial", 1));

@@ -106,8 +106,12 @@ public class BattleTests : GameTest
     {
         Launch();
         Tap("OnePlayer");
+        Assert.Contains("OnePlayer/Popups/Conversation", Play.Popups());
         Tap("Conversation/Ok");
         Tap("WorldMap/Japan");
+        Assert.Equal(2, TutorialController.THIS.stepTutorial);
+        Assert.Contains("OnePlayer/Popups/Conversation", Play.Popups());
+        Assert.Equal("0", MonsterMapController.THIS.skeletonJapans[1].skeleton.Attachment("icon"));
         Tap("Conversation/Ok");
         Tap("map1/1");
         Wait(2);
