@@ -44,13 +44,16 @@ namespace GooglePlayGames
 
         public void Authenticate(Action<bool> callback) { Authenticate(callback, false); }
 
-        /// <summary>Signs in as the player PLAYGAMES_PLAYER names; fails when it names nobody. The callback runs at once.</summary>
+        /// <summary>Signs in as the player PLAYGAMES_PLAYER names; fails when it names nobody. It answers on the next frame.</summary>
         public void Authenticate(Action<bool> callback, bool silent)
         {
             string id = Environment.GetEnvironmentVariable("PLAYGAMES_PLAYER");
-            player = string.IsNullOrEmpty(id) ? null : id;
-            UnityEngine.Debug.Log(player != null ? "Play Games: signed in as " + player : "Play Games: sign-in failed");
-            callback(player != null);
+            UnityEngine.EngineLoop.OnNextFrame(() =>
+            {
+                player = string.IsNullOrEmpty(id) ? null : id;
+                UnityEngine.Debug.Log(player != null ? "Play Games: signed in as " + player : "Play Games: sign-in failed");
+                callback(player != null);
+            });
         }
 
         public bool IsAuthenticated() { return player != null; }

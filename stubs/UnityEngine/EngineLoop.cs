@@ -15,6 +15,7 @@ namespace UnityEngine
         internal static readonly List<MonoBehaviour> updaters = new List<MonoBehaviour>();
         static readonly List<Coroutine> coroutines = new List<Coroutine>();
         static readonly List<Object> pendingDestroy = new List<Object>();
+        static readonly List<Action> nextFrame = new List<Action>();
         static readonly Dictionary<(Type, string), MethodInfo> methods = new Dictionary<(Type, string), MethodInfo>();
         internal static readonly HashSet<KeyCode> keysDown = new HashSet<KeyCode>();
         static readonly HashSet<KeyCode> keysQueued = new HashSet<KeyCode>();
@@ -42,6 +43,7 @@ namespace UnityEngine
             updaters.Clear();
             coroutines.Clear();
             pendingDestroy.Clear();
+            nextFrame.Clear();
             keysDown.Clear();
             keysQueued.Clear();
             Errors.Clear();
@@ -73,6 +75,9 @@ namespace UnityEngine
 
         internal static void RequestScene(string name) { pendingScene = name; }
 
+        /// <summary>A platform service's answer, delivered at the start of the next frame.</summary>
+        internal static void OnNextFrame(Action answer) { nextFrame.Add(answer); }
+
         public static void PressKey(KeyCode key) { keysQueued.Add(key); }
 
         /// <summary>Runs game time in frames of dt seconds.</summary>
@@ -90,6 +95,13 @@ namespace UnityEngine
             keysDown.UnionWith(keysQueued);
             keysQueued.Clear();
 
+            Action[] answers = nextFrame.ToArray();
+            nextFrame.Clear();
+            foreach (Action answer in answers)
+            {
+                try { answer(); }
+                catch (Exception e) { Report(e); }
+            }
             foreach (MonoBehaviour mb in pendingStart.ToArray())
             {
                 if (mb.destroyed) { pendingStart.Remove(mb); continue; }

@@ -61,4 +61,19 @@ public class CloudTests : GameTest
         Assert.Equal("bob", PlayerPrefs.GetString("UserId"));
         Assert.Equal(777, PlayerPrefs.GetInt("YourCoins"));
     }
+
+    [Fact]
+    public void LoginAfterASignedOutLaunchLoadsTheSaveAndKeepsAutosaving()
+    {
+        SaveProgressToCloud("carol", 508);
+        data += "-signed-out";
+        SignIn(null);
+        Launch();
+        SignIn("carol");
+        Launch();
+        Tap("MainMenu/Settings");
+        Tap("Settings/Login");
+        Assert.Equal(508, PlayerPrefs.GetInt("YourCoins"));
+        Assert.Contains("Autosaved game", Output(() => Wait(35)));
+    }
 }
