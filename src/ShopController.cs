@@ -433,6 +433,7 @@ public class ShopController : MonoBehaviour
 			btnUpgrades [numberCharacterCliked].SetActive (false);
 			objBtnMaxUpgrades [numberCharacterCliked].SetActive (true);
             PlayerPrefs.SetInt("MaxLevel" + numberCharacterCliked, 1);
+            GooglePlayServiceController.THIS.CheckAchievementOwned5Star(numberCharacterCliked);
             //Unlock Hero    
             if (numberCharacterCliked != 8) {
                 // From here on numberCharacterCliked names the next hero. ClickAgreeInNotification
@@ -578,6 +579,7 @@ public class ShopController : MonoBehaviour
                     TopBgMenuController.THIS.CheckOwnedNewCharacter(valueMission, i); //Check Achievement Unlock New Character
                     TopBgMenuController.THIS.CheckOwnedCharacter5Star(valueMission, i); // Check Achievement Upgrade Character
                 }
+                GooglePlayServiceController.THIS.CheckAchievementOwned5Star(i);
 
                     PlayerPrefs.SetInt("CharacterUnlock" + i, 1);
                     PlayerPrefs.SetInt("MaxLevel" + i, 1);
@@ -613,6 +615,7 @@ public class ShopController : MonoBehaviour
             PlayerPrefs.SetInt("CharacterUnlock" + numberCharacterCliked, 1);
             PlayerPrefs.SetInt("CurrentHeroUsing", numberCharacterCliked);
             PlayerPrefs.SetInt("NewestCharacterUnlock", numberCharacterCliked);
+            GooglePlayServiceController.THIS.CheckAchievementOwnedCharacter(numberCharacterCliked);
 
             for (int j = 0; j < 3; j++)
             {

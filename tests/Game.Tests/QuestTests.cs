@@ -132,7 +132,7 @@ public class QuestTests : GameTest
     }
 
     [Fact]
-    public void CompletedAchievementPaysItsBonusWhileSignedIn()
+    public void CompletedAchievementsPayTheirBonusWhileSignedIn()
     {
         Online();
         SignIn("alice");
@@ -150,6 +150,21 @@ public class QuestTests : GameTest
         Assert.Equal(gems + 3, PlayerPrefs.GetInt("YourGems"));
         Assert.Equal((gems + 3).ToString(), Text("OnePlayer/TopBar/Gems"));
         Social.LoadAchievements(all => Assert.Equal(100, all.Single(a => a.id == id).percentCompleted));
+
+        // Buying hero 1 owns it and raises hero 0 to five stars: 5000 coins and 20 gems.
+        PlayerPrefs.SetInt("FirstClickShop", 1);
+        PlayerPrefs.SetInt("YourGems", ManagerDatabase.THIS.upgradePlayers[1].gemBuys);
+        int coins = PlayerPrefs.GetInt("YourCoins");
+        Tap("TopBar/Shop");
+        Tap("TabHeroes");
+        Tap("Hero1/Buy");
+        Tap("BuyHero/Yes");
+        Tap("ShopWarning/Ok");
+        Wait(1);
+        Tap("BuyEffect/Ok");
+        Assert.Equal(coins + 5000, PlayerPrefs.GetInt("YourCoins"));
+        Assert.Equal(20, PlayerPrefs.GetInt("YourGems"));
+        Social.LoadAchievements(all => Assert.Equal(new double[] { 100, 100 }, all.Where(a => a.id == "CgkI_5HukqYQEAIQNQ" || a.id == "CgkI_5HukqYQEAIQPQ").Select(a => a.percentCompleted)));
     }
 
     [Fact]
