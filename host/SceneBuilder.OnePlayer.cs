@@ -82,7 +82,7 @@ public static partial class SceneBuilder
         maps.canvasGroupMonsterMap = monsterGroup;
         maps.allPopUpInGames = popups.gameObject;
         maps.scenePlaying = battle.gameObject;
-        maps.dataGame = new DataGameContinues { numberMapComplete = new List<int>(), listCategoryRestore = new List<int>(), listRestoreUsed = new List<int>() };
+        maps.dataGame = new DataGameContinues { numberMapComplete = new List<int>(), listCategoryRestore = new List<int>(), listRestoreUsed = new List<int>(), numberHeart = 1 };
         maps.numberMapComplete = new List<int>();
         maps.listRestoreUsed = new List<int>();
         Transform scroll = Node<ScrollRect>("ScrollView", maps.transform).transform;

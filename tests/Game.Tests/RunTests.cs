@@ -101,10 +101,18 @@ public class RunTests : GameTest
         Assert.True(MonsterMapController.THIS.btnSelectMonstersJapan[1].interactable);
     }
 
-    /// <summary>Wins two stops, then starts again on a later day, which opens the daily reward.</summary>
+    /// <summary>Leaves a run, starts another in a relaunch that day and wins two stops, then starts again on a
+    /// later day, which opens the daily reward.</summary>
     void LeaveARunAndComeBackTomorrow()
     {
-        StrongHeroOnJapan();
+        Returning(() => PlayerPrefs.SetInt("Tutorial", 1));
+        Tap("OnePlayer");
+        Tap("WorldMap/Japan");
+        Tap("map1/1");
+        Win();
+        Launch();
+        Tap("OnePlayer");
+        Tap("WorldMap/Japan");
         Tap("map1/1");
         Win();
         Tap("map1/2");
@@ -130,9 +138,19 @@ public class RunTests : GameTest
         Assert.Equal(1, MonsterMapController.THIS.canvasGroupMonsterMap.alpha);
         Assert.False(MonsterMapController.THIS.btnSelectMonstersJapan[1].interactable);
         Assert.False(MonsterMapController.THIS.btnSelectMonstersJapan[2].interactable);
-        Assert.Equal("29", MonsterMapController.THIS.skeletonJapans[2].skeleton.Attachment("icon"));
+        Assert.Equal("21", MonsterMapController.THIS.skeletonJapans[2].skeleton.Attachment("icon"));
         Assert.True(Play.CanTap("map2/5"));
         Assert.Equal(MonsterMapController.THIS.dataGame.currentHp, MonsterMapController.THIS.currentHp);
+
+        // A retry after a loss takes one heart.
+        MonsterMapController.THIS.currentHp = 1;
+        Tap("map2/5");
+        Fight();
+        Assert.Contains("OnePlayer/Popups/Defeat", Play.Popups());
+        int hearts = PlayerPrefs.GetInt("YourHearts");
+        Tap("Defeat/Hearts");
+        Tap("TopBar/Back");
+        Assert.Equal(hearts - 1, PlayerPrefs.GetInt("YourHearts"));
     }
 
     [Fact]
