@@ -24,7 +24,7 @@ public class AutoSave : MonoBehaviour
     private float mAutoSaveInterval = 30.0f;
     private string mMsg = string.Empty;
     PlayGamesClientConfiguration config;
-    DateTime mStartTime;
+    DateTime mStartTime = DateTime.Now;
     private bool isInterNet = false;
 
     void Awake()
@@ -324,6 +324,7 @@ public class AutoSave : MonoBehaviour
         using (MemoryStream input = new MemoryStream())
         {
             BinaryFormatter bf = new BinaryFormatter();
+            bf.Binder = new Serializer.SaveBinder();
             input.Write(data, 0, data.Length);
             input.Seek(0, SeekOrigin.Begin);
             DataSaveCloud result = (DataSaveCloud)bf.Deserialize(input);

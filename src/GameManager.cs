@@ -392,6 +392,8 @@ public class GameManager : MonoBehaviour
 
         slientSkeletonPlayer.gameObject.SetActive(false);
         slientSkeletonEnemy.gameObject.SetActive(false);
+        dieSkeletonPlayer.gameObject.SetActive(false);
+        dieSkeletonEnemy.gameObject.SetActive(false);
 
         countDownSkeleton.gameObject.SetActive(true);
         imgLockCountDown.SetActive(true);
@@ -2243,6 +2245,7 @@ public class GameManager : MonoBehaviour
     IEnumerator AttackTogether()
     {
         canClick = false;
+        stunEnemy = false;
         btnControllers.SetActive(false);
         diceSkeletonEnemy.gameObject.SetActive(false);
         diceSkeletonPlayer.gameObject.SetActive(false);

@@ -30,7 +30,7 @@ public class GooglePlayServiceController: MonoBehaviour
 					if (ia.id.Equals (id)) {
 						if (ia.percentCompleted < 100) {
 							GooglePlayGames.PlayGamesPlatform.Instance.IncrementAchievement (id, stepsToIncrement, (bool success) => {
-								if (ia.percentCompleted + stepsToIncrement >= 100) {
+								if (success && ia.percentCompleted + stepsToIncrement >= 100) {
 									if (bonus > 30) {
 										int numberCoins = PlayerPrefs.GetInt("YourCoins");
 										numberCoins += bonus;
@@ -177,7 +177,7 @@ public class GooglePlayServiceController: MonoBehaviour
 			break;
 		case 4:
 			IncrementAchievement ("CgkI_5HukqYQEAIQCQ", 10, 3);
-			IncrementAchievement ("CgkI_5HukqYQEAIQAw", 1, 30);
+			IncrementAchievement ("CgkI_5HukqYQEAIQCg", 1, 30);
 			break;
 		case 5:
 			IncrementAchievement ("CgkI_5HukqYQEAIQEA", 10, 3);

@@ -658,6 +658,8 @@ public class MainGame2pvp : MonoBehaviour
 
         slientSkeletonPlayer.gameObject.SetActive(false);
         slientSkeletonEnemy.gameObject.SetActive(false);
+        dieSkeletonPlayer.gameObject.SetActive(false);
+        dieSkeletonEnemy.gameObject.SetActive(false);
 
         countDownSkeleton.gameObject.SetActive(true);
         imgLockCountDown.SetActive(true);

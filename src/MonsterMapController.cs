@@ -441,10 +441,6 @@ public class MonsterMapController : MonoBehaviour
 				if (objSelectMap != null)
 				{
 					int position = int.Parse(objSelectMap.transform.GetChild(0).name);
-					// In France, a draw is taken for every stop, including restore and boss stops,
-					// before the check. This consumes pool quota and counts toward maxNumber for
-					// stops that never use the result.
-					int numberHero = RandomNumberHero();
 					if (!listCategoryRestore.Contains(position))
 					{
 						if (positionOfBoss == position)
@@ -453,6 +449,7 @@ public class MonsterMapController : MonoBehaviour
 						}
 						else
 						{
+							int numberHero = RandomNumberHero();
 							dictContainMonsterRandom.Add(position, numberHero);
 						}
 					}
@@ -2013,9 +2010,6 @@ public class MonsterMapController : MonoBehaviour
 				if (objSelectMap != null)
 				{
 					int position = int.Parse(objSelectMap.transform.GetChild(0).name);
-					// As in OpenMonsterMap, France draws for every stop before the restore and
-					// boss checks.
-					int numberHero = RandomNumberHero();
 					if (!listCategoryRestore.Contains(position))
 					{
 						if (positionOfBoss == position)
@@ -2023,6 +2017,7 @@ public class MonsterMapController : MonoBehaviour
 							dictContainMonsterRandom.Add(position, numberBoss + 21);
 							continue;
 						}
+						int numberHero = RandomNumberHero();
 						dictContainMonsterRandom.Add(position, numberHero);
 					}
 				}

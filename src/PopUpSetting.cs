@@ -181,8 +181,7 @@ public class PopUpSetting : MonoBehaviour
                 PlayerPrefs.Save();
 
 
-                // Enabling notifications also sets effect volume to 1 even if sound is off.
-                FxSounds.THIS.fxSound.volume = 1;
+                FxSounds.THIS.fxSound.volume = PlayerPrefs.GetInt("Sound");
 
                 objTickNotification.SetActive(true);
                 click = false;

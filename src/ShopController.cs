@@ -543,6 +543,7 @@ public class ShopController : MonoBehaviour
 		FxSounds.THIS.fxSound.PlayOneShot(FxSounds.THIS.effectBuy);
         // Gems are taken only after the effect animation completes.
         yield return new WaitForSpineAnimationComplete (effectSkeletons.state.SetAnimation(0, "eft_buy_char", false));
+        effectSkeletons.state.Event -= AppearCharacter;
         if (isBuy)
         {       
             GoogleAnalyticsManager.THIS.LogEventMoreParameter("Buy Character", "Buy New Character", "Buy New Character", ManagerDatabase.THIS.upgradePlayers[numberCharacterCliked].gemBuys);

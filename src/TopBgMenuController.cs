@@ -550,9 +550,9 @@ public class TopBgMenuController : MonoBehaviour
 		} else if (PlayerPrefs.GetInt ("UK") == 0) {
 			number = 44;
 		} else if (PlayerPrefs.GetInt ("Russia") == 0) {
-			number = 60;
+			number = 62;
 		} else {
-			number = 81;
+			number = 82;
 		}
 		return number;
 	}

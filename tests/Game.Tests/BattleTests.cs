@@ -32,6 +32,11 @@ public class BattleTests : GameTest
         Assert.True(Play.CanTap("map2/5"));
         Assert.Equal(1, PlayerPrefs.GetInt("SaveDataGame"));
         Assert.Equal(new[] { 1 }, Serializer.Load<DataGameContinues>("FileData").numberMapComplete);
+
+        // The next battle starts without the last enemy's death.
+        Tap("map2/5");
+        Wait(2);
+        Assert.False(Obj("OnePlayer/Battle/dieSkeletonEnemy").activeSelf);
     }
 
     /// <summary>Fights open stops until a battle is lost; a battle won on the way goes back to the map.</summary>

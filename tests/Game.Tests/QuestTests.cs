@@ -150,6 +150,9 @@ public class QuestTests : GameTest
         Assert.Equal(gems + 3, PlayerPrefs.GetInt("YourGems"));
         Assert.Equal((gems + 3).ToString(), Text("OnePlayer/TopBar/Gems"));
         Social.LoadAchievements(all => Assert.Equal(100, all.Single(a => a.id == id).percentCompleted));
+        // Monster 4's defeats count toward its own two achievements.
+        GooglePlayServiceController.THIS.CheckAchivementDefeat(4);
+        Social.LoadAchievements(all => Assert.Equal(1, all.Single(a => a.id == "CgkI_5HukqYQEAIQCg").percentCompleted));
 
         // Buying hero 1 owns it and raises hero 0 to five stars: 5000 coins and 20 gems.
         PlayerPrefs.SetInt("FirstClickShop", 1);

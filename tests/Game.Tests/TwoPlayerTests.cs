@@ -69,6 +69,7 @@ public class TwoPlayerTests : GameTest
         Wait(2);
         Assert.Equal(startPlayer, Text("TwoPlayer/Match/txtNumberHealthPlayer"));
         Assert.Equal("10", Text("TwoPlayer/Match/txtTimeAttack"));
+        Assert.False(Obj("TwoPlayer/Match/dieSkeletonPlayer").activeSelf || Obj("TwoPlayer/Match/dieSkeletonEnemy").activeSelf);
     }
 
     [Fact]
